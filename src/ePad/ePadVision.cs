@@ -41,7 +41,10 @@ namespace Garvoria.ePad
             BACKLIGHT = 0x08,
 
             [Description("LCD background color and watermark color")]
-            DESKTOPCOLORS = 0x04
+            DESKTOPCOLORS = 0x04,
+
+            [Description("Screen saver")]
+            SCRSAVER = 0x01
         };
 
         /// <summary>
@@ -51,6 +54,14 @@ namespace Garvoria.ePad
         {
             public int X;
             public int Y;
+        }
+
+        public struct LCDColor
+        {
+            public byte Alpha;
+            public byte Red;
+            public byte Green;
+            public byte Blue;
         }
 
         public struct LCDExtents

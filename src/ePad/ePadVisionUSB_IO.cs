@@ -333,6 +333,439 @@ namespace Garvoria.ePad
                 /// </summary>
                 [FieldOffset(48)]public byte _endByte;
             };
+
+            /// <summary>
+            /// Feature report IDs that have no number written out in the callers. The numbers
+            /// written out there (7, 19, 30, 31, 0x24, 0x25, 0x26, 0x29, 0x2a, 0x2b) are not
+            /// reused here.
+            /// </summary>
+            [ComVisible(false)]
+            internal enum OUTPUT_REPORT_ID : byte
+            {
+                BUILD_INFO_RPT_ID = 0x03,
+                SERIAL_NUMBER_RPT_ID = 0x04,
+                PAD_INFO_RPT_ID = 0x05,
+                MODE_RPT_ID = 0x06,
+                INK_REGION_RPT_ID = 0x08,
+                DESKTOP_COLOR_RPT_ID = 0x09,
+                BACKLIGHT_RPT_ID = 0x0A,
+                REPORT_RATE_RPT_ID = 0x0B,
+                CLEAR_SCREEN_RPT_ID = 0x0C,
+                DEFAULTS_RPT_ID = 0x0D,
+                SAVE_SETTINGS_RPT_ID = 0x0E,
+                RESET_RPT_ID = 0x0F,
+                REBOOT_RPT_ID = 0x10,
+                FW_UPGRADE_RPT_ID = 0x11,
+                IMAGE_DATA_RPT_ID = 0x12,
+                FLASH_INFO_RPT_ID = 0x14,
+                RAM_INFO_RPT_ID = 0x15,
+                LCD_PICTURE_ENABLE_INFORMATION_RPT_ID = 0x16,
+                LCD_CUSTOMIZED_BACKGROUND_INFORMATION_RPT_ID = 0x17,
+                LCD_CUSTOMIZED_BACKGROUND_ENABLE_INFORMATION_RPT_ID = 0x18,
+                SS_RESULT_INFORMATION_RPT_ID = 0x1A,
+                SCREEN_SAVER_RPT_ID = 0x1B,
+                WIDGET_COMMAND_RPT_ID = 0x1C
+            };
+
+            [ComVisible(false)]
+            internal enum SCREEN_REPORT_ID : byte
+            {
+                SCREEN_REPORTRT_ID = OUTPUT_REPORT_ID.SCREEN_SAVER_RPT_ID
+            };
+
+            /// <summary>
+            /// Input report IDs: pen samples and widget or calibration notifications.
+            /// </summary>
+            [ComVisible(false)]
+            internal enum INPUT_REPORT_ID : byte
+            {
+                PEN_DATA_RPT_ID = 0x01,
+                NOTIFICATION_RPT_ID = 0x02
+            };
+
+            [ComVisible(false)]
+            internal enum Mode_Code : byte
+            {
+                MODE_NORMAL = 0x00,
+                MODE_CALIBRATION = 0x01
+            };
+
+            [ComVisible(false)]
+            internal enum GraphicType : byte
+            {
+                CAL_PROMPT_TEXT = 0x01,
+                CAL_POINT = 0x02
+            };
+
+            [ComVisible(false)]
+            internal enum SS_TRANSTYPE : byte
+            {
+                SS_TRANSFER_PARAMETER = 0x01,
+                SS_CLEARIMAGE = 0x02,
+                SS_FINISH = 0x03,
+                SS_PAUSE = 0x04,
+                SS_RESUME = 0x05,
+                SS_IMG_PREVIEW = 0x06,
+                SS_BEGINSS_OPERATION = 0x07
+            };
+
+            [ComVisible(false)]
+            internal enum SS_TRANSRESULT : byte
+            {
+                TRANSTART = 0x01,
+                TRANSEND = 0x02
+            };
+
+            /// <summary>
+            /// Commands of WIDGET_COMMAND_RPT_ID; widgets are created and given text by reports 30
+            /// and 31.
+            /// </summary>
+            [ComVisible(false)]
+            internal enum WIDGET_COMMAND : byte
+            {
+                DELETE = 0x01,
+                ENABLE = 0x02,
+                SHOW = 0x03,
+                MOVE = 0x04,
+                CHECK = 0x05,
+                REMOVE_ALL = 0x06
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct LCD_Point
+            {
+                [FieldOffset(0)]public UInt16 x;
+                [FieldOffset(2)]public UInt16 y;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct LCD_Color
+            {
+                [FieldOffset(0)]public byte red;
+                [FieldOffset(1)]public byte green;
+                [FieldOffset(2)]public byte blue;
+                [FieldOffset(3)]public byte alpha;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct OneByteData
+            {
+                [FieldOffset(0)]public byte bResult;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct OneByteReport
+            {
+                [FieldOffset(0)]public byte reportID;
+                [FieldOffset(1)]public OneByteData data;
+
+                [FieldOffset(Const.DATA_RPT_SIZE - 1)]private byte _endType;
+            };
+
+            /// <summary>
+            /// Pen ranges, signing area in hundredths of an inch, LCD size in pixels and the time
+            /// stamp unit in milliseconds.
+            /// </summary>
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct PadInfoData
+            {
+                [FieldOffset(0)]public UInt16 xMax;
+                [FieldOffset(2)]public UInt16 yMax;
+                [FieldOffset(4)]public UInt16 pMax;
+                [FieldOffset(6)]public UInt16 widthInch100;
+                [FieldOffset(8)]public UInt16 heightInch100;
+                [FieldOffset(10)]public UInt16 xPixels;
+                [FieldOffset(12)]public UInt16 yPixels;
+                [FieldOffset(14)]public byte timeStampUnit;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct PadInfoReport
+            {
+                [FieldOffset(0)]public byte reportID;
+                [FieldOffset(1)]public PadInfoData data;
+
+                [FieldOffset(Const.DATA_RPT_SIZE - 1)]private byte _endType;
+            };
+
+            /// <summary>
+            /// flags: 0x01 enabled, 0x02 show ink trails, 0x04 transform.
+            /// </summary>
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct InkRegionData
+            {
+                [FieldOffset(0)]public byte flags;
+                [FieldOffset(1)]public LCD_Point topLeft;
+                [FieldOffset(5)]public UInt16 width;
+                [FieldOffset(7)]public UInt16 height;
+                [FieldOffset(9)]public LCD_Color penColor;
+                [FieldOffset(13)]public byte penWidth;
+                [FieldOffset(14)]public byte inkTrailsTimeout;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct InkRegionReport
+            {
+                [FieldOffset(0)]public byte reportID;
+                [FieldOffset(1)]public InkRegionData data;
+
+                [FieldOffset(Const.DATA_RPT_SIZE - 1)]private byte _endType;
+            };
+
+            /// <summary>
+            /// The password bytes follow from byte 2, up to ENCRYPTION_SIZE of them.
+            /// </summary>
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct FWUpgradeReport
+            {
+                [FieldOffset(0)]public byte reportID;
+                [FieldOffset(1)]public byte bOn;
+
+                [FieldOffset(2 + Const.ENCRYPTION_SIZE - 1)]private byte _endType;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct SysCalGain
+            {
+                [FieldOffset(0)]public UInt16 sGainNumerator;
+                [FieldOffset(2)]public UInt16 sGainDivisor;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct SysCalData
+            {
+                [FieldOffset(0)]public UInt16 sITOxOffset_inITOunits;
+                [FieldOffset(2)]public UInt16 sITOyOffset_inITOunits;
+                [FieldOffset(4)]public SysCalGain xGain;
+                [FieldOffset(8)]public SysCalGain yGain;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct SysCalReport
+            {
+                [FieldOffset(0)]public byte reportID;
+                [FieldOffset(1)]public SysCalData data;
+
+                [FieldOffset(Const.SYSCAL_RPT_SIZE - 1)]private byte _endType;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct GraphicData
+            {
+                [FieldOffset(0)]public GraphicType type;
+                [FieldOffset(1)]public byte DrawMode;
+            };
+
+            /// <summary>
+            /// The drawing payload follows from byte 3; 64 bytes leave room for the calibration
+            /// prompt text from byte 12.
+            /// </summary>
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct GraphicReport
+            {
+                [FieldOffset(0)]public byte reportID;
+                [FieldOffset(1)]public GraphicData data;
+
+                [FieldOffset(63)]private byte _endType;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct SSTransferData
+            {
+                [FieldOffset(0)]public byte transferType;
+                [FieldOffset(1)]public UInt32 nImage;
+                [FieldOffset(5)]public UInt32 timeOut;
+                [FieldOffset(9)]public UInt16 interval;
+                [FieldOffset(11)]public byte enabled;
+                [FieldOffset(12)]public byte bStandAlone;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct SSTransferRpt
+            {
+                [FieldOffset(0)]public byte reportID;
+                [FieldOffset(1)]public SSTransferData data;
+
+                [FieldOffset(Const.DATA_RPT_SIZE - 1)]private byte _endType;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct WidgetData
+            {
+                [FieldOffset(0)]public byte widgetID;
+                [FieldOffset(1)]public WidgetType widgetType;
+                [FieldOffset(2)]public byte fontID;
+                [FieldOffset(3)]public LCD_Color bgColor;
+                [FieldOffset(7)]public LCD_Color fgColor;
+                [FieldOffset(11)]public LCD_Point orgPoint;
+                [FieldOffset(15)]public UInt16 width;
+                [FieldOffset(17)]public UInt16 height;
+                [FieldOffset(19)]public byte effect;
+                [FieldOffset(20)]public byte groupID;
+                /// <summary>
+                /// 0 for ASCII text, 1 for UTF-8.
+                /// </summary>
+                [FieldOffset(21)]public byte encodeIndex;
+            };
+
+            /// <summary>
+            /// The widget text follows from byte 25, up to MAX_REPORT_DATA_SIZE bytes.
+            /// </summary>
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct WidgetReport
+            {
+                [FieldOffset(0)]public byte reportID;
+                [FieldOffset(1)]public WidgetData data;
+
+                [FieldOffset(25 + Const.MAX_REPORT_DATA_SIZE - 1)]private byte _endType;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct WidgetTextData
+            {
+                [FieldOffset(0)]public byte wID;
+                /// <summary>
+                /// 0 for ASCII text, 1 for UTF-8, as WidgetData.encodeIndex.
+                /// </summary>
+                [FieldOffset(1)]public byte dataType;
+            };
+
+            /// <summary>
+            /// The text follows from byte 3, up to MAX_REPORT_DATA_SIZE bytes.
+            /// </summary>
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct WidgetTextReport
+            {
+                [FieldOffset(0)]public byte reportID;
+                [FieldOffset(1)]public WidgetTextData data;
+
+                [FieldOffset(3 + Const.MAX_REPORT_DATA_SIZE - 1)]private byte _endType;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct WidgetCommandData
+            {
+                [FieldOffset(0)]public byte widgetID;
+                [FieldOffset(1)]public WIDGET_COMMAND command;
+                [FieldOffset(2)]public byte bValue;
+                [FieldOffset(3)]public LCD_Point position;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct WidgetCommandReport
+            {
+                [FieldOffset(0)]public byte reportID;
+                [FieldOffset(1)]public WidgetCommandData data;
+
+                [FieldOffset(Const.DATA_RPT_SIZE - 1)]private byte _endType;
+            };
+
+            /// <summary>
+            /// Input report for widget and calibration notifications.
+            /// </summary>
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct NotificationReport
+            {
+                [FieldOffset(0)]public byte reportID;
+                [FieldOffset(1)]public byte widgetID;
+                [FieldOffset(2)]public byte widgetType;
+                [FieldOffset(3)]public Event_Code eventCode;
+                /// <summary>
+                /// The event data bytes follow from byte 5, up to MAX_EVENTDATA_LENGTH of them.
+                /// </summary>
+                [FieldOffset(4)]public byte dataLength;
+
+                [FieldOffset(5 + Const.MAX_EVENTDATA_LENGTH - 1)]private byte _endType;
+            };
+
+            /// <summary>
+            /// One run of RGB565 pixels, at most MAX_PIXEL_NUM_IN_IMAGE_DATA, drawn from orgPoint
+            /// to the right; the pixel bytes follow from byte 7.
+            /// </summary>
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct ImageDataReport
+            {
+                [FieldOffset(0)]public byte reportID;
+                [FieldOffset(1)]public LCD_Point orgPoint;
+                [FieldOffset(5)]public UInt16 nPixels;
+
+                [FieldOffset(7 + Const.MAX_REPORT_DATA_SIZE - 1)]private byte _endType;
+            };
+
+            /// <summary>
+            /// Opens an image file on the pad (report 0x29, as FontFileInfo opens a font file);
+            /// the 16 image GUID bytes start at FileInfo.imageGUID.
+            /// </summary>
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct FileInfoReport
+            {
+                [FieldOffset(0)]public byte reportID;
+                [FieldOffset(1)]public FileInfo data;
+
+                [FieldOffset(39)]private byte _endType;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct FontFileInfo
+            {
+                [FieldOffset(0)]public byte fileUsage;
+                [FieldOffset(1)]public UInt32 fileLength;
+                [FieldOffset(5)]public byte fontId;
+                [FieldOffset(6)]public byte fileNameLen;
+                /// <summary>
+                /// The name bytes start here, up to 32 of them.
+                /// </summary>
+                [FieldOffset(38)]private byte _endType;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct OpenFontFileReport
+            {
+                [FieldOffset(0)]public byte reportID;
+                [FieldOffset(1)]public FontFileInfo data;
+            };
+
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct PurgeFontsReport
+            {
+                [FieldOffset(0)]public byte reportID;
+
+                [FieldOffset(Const.DATA_RPT_SIZE - 1)]private byte _endType;
+            };
+
+            /// <summary>
+            /// wDataBytes counts the data bytes that follow it, up to MAX_REPORT_DATA_SIZE.
+            /// </summary>
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal struct MaintenancePayload
+            {
+                [FieldOffset(0)]public UInt16 wDataBytes;
+
+                [FieldOffset(2 + Const.MAX_REPORT_DATA_SIZE - 1)]private byte _endType;
+            };
+
+            /// <summary>
+            /// fontSize is in the pad's byte order (SIFonts.SwapUInt).
+            /// </summary>
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal unsafe struct FontsTable
+            {
+                [FieldOffset(0)]public byte fontId;
+                [FieldOffset(1)]public byte fontNameLen;
+                [FieldOffset(2)]public fixed byte fontName[32];
+                [FieldOffset(34)]public int fontSize;
+            };
+
+            /// <summary>
+            /// info[1] holds the number of entries in use; 25 FontsTable entries follow from info
+            /// offset 4.
+            /// </summary>
+            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            internal unsafe struct FontsInfoReport
+            {
+                [FieldOffset(0)]public byte reportID;
+                [FieldOffset(1)]public fixed byte info[4 + 25 * 38];
+            };
         }
     }
 }

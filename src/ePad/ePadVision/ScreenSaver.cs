@@ -6,10 +6,9 @@ using System.IO;
 using System.Windows.Forms;
 using System.Drawing;
 
-using ePadModel;
 using Garvoria.ePad.ePadCore;
 using Garvoria.ePad.ePadVision.ePadVisionUSB_IO;
-using Garvoria.ePad.Properties;
+using ePadService.Properties;
 
 namespace Garvoria.ePad.ePadVision
 {
@@ -125,7 +124,7 @@ namespace Garvoria.ePad.ePadVision
             m_provider = provider;
             m_traffic = new ManualResetEvent(false);
             _SetDefaults();
-            iAR = null;
+            iAR = new SSPorcessDelegate(SSProcess).BeginInvoke(null, null);
         }
 
         #region IScreenSaver Members

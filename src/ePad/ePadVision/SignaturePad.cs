@@ -6,7 +6,6 @@ using System.Management;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-using ePadModel;
 using Garvoria.ePad;
 using Garvoria.ePad.ePadCore;
 using Garvoria.ePad.ePadVision;

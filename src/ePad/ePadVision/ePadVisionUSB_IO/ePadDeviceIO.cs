@@ -1,9 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
-using GarvoriaCommon;
 using Microsoft.Win32.SafeHandles;
 using Garvoria.ePad;
-using Garvoria.ePad.IO;
 using System.Security;
 
 namespace Garvoria.ePad.ePadVision.ePadVisionUSB_IO
