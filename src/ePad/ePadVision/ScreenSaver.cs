@@ -101,7 +101,7 @@ namespace Garvoria.ePad.ePadVision
             bool bResult = false;
             Settings set = new Settings();
 
-            ePadService.Properties.Settings.Default.SSEnable = m_bStop;
+            ePadService.Properties.Settings.Default.SSEnable = m_bEnable;
             ePadService.Properties.Settings.Default.SSInterval = m_interval;            
             ePadService.Properties.Settings.Default.SSTimeout = m_timeOut;
             ePadService.Properties.Settings.Default.SSMode = (byte)m_mode;

@@ -585,12 +585,15 @@ namespace Garvoria.ePad.ePadVision
         }
 
         /// <summary>
-        /// pinPadMode is the PIN pad mode that follows: true as a PIN pad is about to be shown,
-        /// false once it is taken down.
+        /// pinPad is true when the screen is cleared for a PIN pad that LoadWidgetLayout then
+        /// shows; otherwise the PIN pad mode ends.
         /// </summary>
-        internal void RemoveAllWidgets(bool pinPadMode)
+        internal void RemoveAllWidgets(bool pinPad)
         {
-            m_bPinPadMode = pinPadMode;
+            if (!pinPad)
+            {
+                m_bPinPadMode = false;
+            }
             WidgetCommand(0, WIDGET_COMMAND.REMOVE_ALL, false, 0, 0);
         }
 
@@ -672,9 +675,13 @@ namespace Garvoria.ePad.ePadVision
             return info;
         }
 
+        /// <summary>
+        /// The schema's unsignedShort taken as the Int16 of WidgetInfo; values above 32767 turn
+        /// negative and fail the range checks.
+        /// </summary>
         private static Int16 ToInt16(XmlElement element, string name)
         {
-            return element.HasAttribute(name) ? Int16.Parse(element.GetAttribute(name)) : (Int16)0;
+            return element.HasAttribute(name) ? unchecked((Int16)UInt16.Parse(element.GetAttribute(name))) : (Int16)0;
         }
 
         /// <summary>
