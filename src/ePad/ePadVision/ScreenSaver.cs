@@ -456,7 +456,9 @@ namespace Garvoria.ePad.ePadVision
                 {
                 m_provider.SetFeature(retBuf);
                
-                while (!bToken)
+                // The round also ends once the images are deleted, which would leave nothing to
+                // draw and no traffic check.
+                while (!bToken && m_Images.Count > 0)
                 {
                     foreach (Image img in m_Images)
                     {
