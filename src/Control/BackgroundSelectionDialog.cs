@@ -18,7 +18,6 @@ namespace Garvoria.Control
     {
         private const int LcdWidth = 480;
         private const int LcdHeight = 272;
-        private static readonly string[] ImageExtensions = { ".bmp", ".jpg", ".jpeg", ".png", ".gif" };
 
         private Label label1;
         private Label label2;
@@ -54,11 +53,7 @@ namespace Garvoria.Control
         {
             InitializeComponent();
 
-            if (String.IsNullOrEmpty(folder))
-                folder = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
-            if (String.IsNullOrEmpty(folder) || !Directory.Exists(folder))
-                folder = Directory.GetCurrentDirectory();
-            ShowFolder(folder);
+            ShowFolder(ImageBrowserDialog.StartFolder(folder));
         }
 
         private void ShowFolder(string folder)
@@ -66,21 +61,15 @@ namespace Garvoria.Control
             txtFolder.Text = folder;
             lstImages.Items.Clear();
             btnOK.Enabled = false;
-            foreach (string file in Directory.GetFiles(folder))
-            {
-                if (Array.IndexOf(ImageExtensions, Path.GetExtension(file).ToLowerInvariant()) >= 0)
-                    lstImages.Items.Add(Path.GetFileName(file));
-            }
+            foreach (string name in ImageBrowserDialog.ImageFiles(folder))
+                lstImages.Items.Add(name);
         }
 
         private void btnBrowse_Click(object sender, EventArgs e)
         {
-            using (FolderBrowserDialog dlg = new FolderBrowserDialog())
-            {
-                dlg.SelectedPath = txtFolder.Text;
-                if (dlg.ShowDialog(this) == DialogResult.OK)
-                    ShowFolder(dlg.SelectedPath);
-            }
+            string folder = ImageBrowserDialog.BrowseFolder(this, txtFolder.Text);
+            if (folder != null)
+                ShowFolder(folder);
         }
 
         private void lstImages_SelectedIndexChanged(object sender, EventArgs e)

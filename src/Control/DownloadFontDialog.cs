@@ -67,12 +67,9 @@ namespace Garvoria.Control
 
         private void btnBrowse_Click(object sender, EventArgs e)
         {
-            using (FolderBrowserDialog dlg = new FolderBrowserDialog())
-            {
-                dlg.SelectedPath = defDir;
-                if (dlg.ShowDialog(this) == DialogResult.OK)
-                    ShowFolder(dlg.SelectedPath);
-            }
+            string folder = ImageBrowserDialog.BrowseFolder(this, defDir);
+            if (folder != null)
+                ShowFolder(folder);
         }
 
         private void btnAdd_Click(object sender, EventArgs e)
