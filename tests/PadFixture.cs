@@ -46,6 +46,7 @@ namespace ePadTests
         public void Dispose()
         {
             Vision.ReleaseMe();
+            Directory.Delete(Path.GetDirectoryName(InputFile), true);
         }
 
         /// <summary>
