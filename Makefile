@@ -12,7 +12,10 @@ build:
 	dotnet build tests/Garvoria.ePad.Tests.csproj
 
 test: build
-	xvfb-run -a mono $(XUNIT) tests/bin/Debug/net48/Garvoria.ePad.Tests.dll -parallel none -noappdomain
+	xvfb-run -a mono $(XUNIT) tests/bin/Debug/net48/Garvoria.ePad.Tests.dll -parallel none -noappdomain \
+		> tests/bin/test-output.txt; status=$$?; cat tests/bin/test-output.txt; \
+	awk '/Total:/ { gsub(",", ""); print $$3 - $$5 - $$7 - $$9 " passed, " $$5 + $$7 " failed, " $$9 " skipped" }' \
+		tests/bin/test-output.txt; exit $$status
 
 run: build
 	xvfb-run -a mono example/bin/Debug/net48/ePadExample.exe $(ARGS)
