@@ -122,11 +122,14 @@ namespace ePadTests
         [Fact]
         public void DeleteRemovesOneFlashFontByNameAndPurgesAllRamFonts()
         {
-            string keep = Sif("keep", 2500), drop = Sif("drop", 2500);
+            string keep = Sif("keep", 2500), drop = Sif("drop", 3100);
             fonts.DownloadSIF(keep, 201, Flash);
             fonts.DownloadSIF(drop, 202, Flash);
             fonts.DownloadSIF(Sif("ram1", 1500), 210, Ram);
-            fonts.DownloadSIF(Sif("ram2", 1500), 211, Ram);
+            fonts.DownloadSIF(Sif("ram2", 1700), 211, Ram);
+            // Flash entries are listed by slot index, RAM entries by font id.
+            Assert.Equal(new[] { "0 keep 2500", "1 drop 3100" }, fonts.GetFontListFromFlash.Select(f => f.id + " " + f.name + " " + f.size));
+            Assert.Equal(new[] { "210 ram1 1500", "211 ram2 1700" }, fonts.GetFontListFromRAM.Select(f => f.id + " " + f.name + " " + f.size));
             int mark = Pad.Mark();
 
             Assert.True(fonts.DeleteSIF(drop, Flash));

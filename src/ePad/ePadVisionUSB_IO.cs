@@ -747,7 +747,7 @@ namespace Garvoria.ePad
             /// <summary>
             /// fontSize is in the pad's byte order (SIFonts.SwapUInt).
             /// </summary>
-            [StructLayout(LayoutKind.Explicit), ComVisible(false)]
+            [StructLayout(LayoutKind.Explicit, Pack = 1), ComVisible(false)]
             internal unsafe struct FontsTable
             {
                 [FieldOffset(0)]public byte fontId;
