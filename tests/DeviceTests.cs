@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Garvoria.ePad.ePadCore;
 using Garvoria.ePad.ePadVision;
 using Xunit;
@@ -79,8 +80,11 @@ namespace ePadTests
             try
             {
                 other.Open(0);
+                IAsyncResult sending = (IAsyncResult)typeof(ePadVision).BaseType
+                    .GetField("iARDataSending", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(other);
                 other.ReleaseMe();
                 Assert.Throws<ObjectDisposedException>(() => other.Open(0));
+                Assert.True(sending.AsyncWaitHandle.WaitOne(3000));     // its report sending loop ended
             }
             finally
             {

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -101,6 +103,32 @@ namespace ePadTests
             finally
             {
                 Arrive();                           // also shows the watcher is still replaying
+            }
+        }
+
+        [Fact]
+        public void OpenWhileUnpluggedClosesTheOldHandleFirst()
+        {
+            List<string> raw = new List<string>();
+            USBInReportDelegate onReport = r => { lock (raw) raw.Add(BitConverter.ToString(r, 0, 8)); };
+            string[] pens = Enumerable.Range(1, 6).Select(i => "01-80-34-01-78-02-7F-0" + i).ToArray();
+            try
+            {
+                Send("deleted", Hid(ThePad), Usb(ThePad));
+                Assert.True(Pad.WaitUntil(() => !Present()));
+                pad.Vision.Open(0);             // its reader must be the only one
+                Arrive();
+                pad.Vision.USBInDataReportEvent += onReport;
+
+                Pad.Input(pens.Select(p => p.Replace("-", " ")).ToArray());
+                Assert.True(Pad.WaitUntil(() => raw.Count >= pens.Length));
+                Thread.Sleep(200);
+                Assert.Equal(pens, raw);
+            }
+            finally
+            {
+                pad.Vision.USBInDataReportEvent -= onReport;
+                Arrive();
             }
         }
     }

@@ -78,10 +78,10 @@ namespace Garvoria.ePad
             m_vid = vid;
             _shouldStop = false;
 
-            // The padding assumes a three-digit VID and a two-digit PID: vid 0x0ABC and pid 0x5A
-            // give "VID_0ABC&PID_005A", while pid 0x1234 would give "PID_001234" and never match.
-            targetStr = "VID_0" + m_vid.ToString("X") + "&" +
-                "PID_00" + m_pid.ToString("X");
+            // Both IDs are padded to four hex digits as in device paths: vid 0xABC and pid 0x5A
+            // give "VID_0ABC&PID_005A", and pid 0x1234 gives "PID_1234".
+            targetStr = "VID_" + m_vid.ToString("X4") + "&" +
+                "PID_" + m_pid.ToString("X4");
 
         }
 
@@ -123,6 +123,7 @@ namespace Garvoria.ePad
                 if (wRemoved != null)
                 {
                     wRemoved.Stop();
+                    wRemoved.Dispose();
                     wRemoved = null;
                 }
             }
@@ -165,6 +166,7 @@ namespace Garvoria.ePad
                 if (wAdded != null)
                 {
                     wAdded.Stop();
+                    wAdded.Dispose();
                     wAdded = null;
                 }
             }
@@ -173,8 +175,10 @@ namespace Garvoria.ePad
         /// <summary>
         /// Returns 1 only on the second of two events. First, a path holding "HID" arms hid. Then a
         /// path holding "USB" that, after cleanup, contains targetStr returns 1. Every other event,
-        /// and any exception, gives 0.
+        /// and any exception, gives 0. The arrival and removal watchers call it on their own
+        /// threads, so it runs for one event at a time.
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         public int ProcessEvent(EventArrivedEventArgs e)
         {
             int rtn = 0;
@@ -286,6 +290,12 @@ namespace Garvoria.ePad
                         Win32.SendMessage(cur.MainWindowHandle, WM_EPAD_ADDED, IntPtr.Zero, IntPtr.Zero);
                     }
                 }
+                // The Process objects hold OS handles, so each is released once messaged.
+                cur.Dispose();
+                foreach (Process p in pp)
+                {
+                    p.Dispose();
+                }
             }
         }
 
@@ -322,6 +332,11 @@ namespace Garvoria.ePad
                         Win32.SendMessage(cur.MainWindowHandle, WM_EPAD_REMOVED, IntPtr.Zero, IntPtr.Zero);
 
                     }
+                }
+                cur.Dispose();
+                foreach (Process p in pp)
+                {
+                    p.Dispose();
                 }
             }
 

@@ -172,21 +172,30 @@ namespace Garvoria.ePad.ePadCore
                     }
                     else if (258 == nRes) // WAIT_TIMEOUT
                     {
-                        Marshal.FreeHGlobal(ptrRead);
-                        continue;
+                        // The pending read is cancelled and waited for, so its buffer is freed
+                        // below only once the device can no longer write into it; a report that
+                        // completed meanwhile is still queued.
+                        IOHelper.CancelIo(this.m_IOInstance, hFile);
+                        IOHelper.GetOverlappedResult(this.m_IOInstance, hFile, ref olReaderR1, out nBytesRead, true);
+                        fReadStatus = (nBytesRead == devInfo.InRptLength);
+                        if (fReadStatus)
+                        {
+                            Marshal.Copy(ptrRead, bufRead, 0, (Int32)devInfo.InRptLength);
+                        }
                     }
                     else if (0 == nRes) // WAIT_OBJECT_0
                     {
                         fReadStatus = false;
 
-                        // bWait is false, so an unfinished read reports ERROR_IO_INCOMPLETE and
-                        // the loop goes round again.
+                        // bWait is false, so an unfinished read reports ERROR_IO_INCOMPLETE; it is
+                        // then cancelled and waited for, so its buffer can be freed below.
                         IOHelper.GetOverlappedResult(this.m_IOInstance, hFile, ref olReaderR1, out nBytesRead, false);
 
                         nErr = Marshal.GetLastWin32Error();
                         if (996 == nErr) // ERROR_IO_INCOMPLETE
                         {
-                            continue;
+                            IOHelper.CancelIo(this.m_IOInstance, hFile);
+                            IOHelper.GetOverlappedResult(this.m_IOInstance, hFile, ref olReaderR1, out nBytesRead, true);
                         }
                         // Only a read of exactly InRptLength bytes is copied and queued; shorter
                         // reads are dropped.
@@ -205,7 +214,10 @@ namespace Garvoria.ePad.ePadCore
                 }
                 if (fReadStatus)
                 {
-                    dataQueue.Enqueue(bufRead);
+                    lock (dataQueue)
+                    {
+                        dataQueue.Enqueue(bufRead);
+                    }
                     KeepActive();
                 }
 
@@ -234,11 +246,21 @@ namespace Garvoria.ePad.ePadCore
         {
             do
             {
-                if (dataQueue.Count > 0)
+                // The queue is shared with the reader and with Close, so it is only touched under
+                // its lock; handlers run outside it.
+                byte[] rept = null;
+                lock (dataQueue)
+                {
+                    if (dataQueue.Count > 0)
+                    {
+                        rept = dataQueue.Dequeue();
+                    }
+                }
+                if (rept != null)
                 {
                     // Handlers run on this thread, so a slow handler holds up the reports queued
                     // behind it.
-                    InformInReport(dataQueue.Dequeue());
+                    InformInReport(rept);
                     KeepActive();
                 }
                 else if (!bClosed && hFile != IntPtr.Zero)
@@ -254,7 +276,10 @@ namespace Garvoria.ePad.ePadCore
 
         internal void ResetDataBuffer()
         {
-            dataQueue.Clear();
+            lock (dataQueue)
+            {
+                dataQueue.Clear();
+            }
         }
         /// <summary>
         /// some work here for the thread.
@@ -332,8 +357,10 @@ namespace Garvoria.ePad.ePadCore
             if (disposing)
             {
                 // Close runs before the plug-in is released, because it calls CloseDevice through
-                // m_IOInstance.
+                // m_IOInstance. DataSending outlives Close for a later Open, so only disposal
+                // ends its loop.
                 Close();
+                bClosed = true;
             }
 
             if (this.m_IOInstance != (IntPtr)0)
@@ -378,13 +405,11 @@ namespace Garvoria.ePad.ePadCore
                 throw new ObjectDisposedException(GetType().FullName);
             }
 
-            // An open handle is closed first only while ePadManage reports the pad present.
+            // An open handle is closed first, also after ePadManage reported the pad removed, so
+            // its reader ends with it.
             if (IntPtr.Zero != hFile)
             {
-                if (ePadManage.Stopflag == false)
-                {
-                    Close();
-                }
+                Close();
             }
 
             nDevIndex = uint.MaxValue;
@@ -402,7 +427,7 @@ namespace Garvoria.ePad.ePadCore
            
                 bClosed = false;
 
-                dataQueue.Clear();
+                ResetDataBuffer();
 
                 DeviceDataRetrieveDelegate ddr = new DeviceDataRetrieveDelegate(DeviceDataRetrieve);
                 
@@ -461,7 +486,7 @@ namespace Garvoria.ePad.ePadCore
             while (dataQueue.Count > 0)
             {
                 Thread.Sleep(10);
-                dataQueue.Clear();
+                ResetDataBuffer();
             }
 
             IOHelper.CloseDevice(this.m_IOInstance, hFile);
