@@ -108,7 +108,7 @@ namespace ePadTests
             Assert.Equal(0x24, open[1]);
             Assert.Equal(1920, BitConverter.ToInt32(open, 2));
             Assert.Equal(File.ReadAllBytes(path), Data(mark, 0x26));
-            Assert.Equal(0, Pad.U16(Pad.Sent(mark, 0x26).Last(), 1));
+            Assert.Equal(new[] { 960, 960, 0 }, Pad.Sent(mark, 0x26).Select(r => (int)Pad.U16(r, 1)));
             Assert.Empty(Pad.Sent(mark, 0x2a));
 
             FontEntry font = Assert.Single(fonts.GetFontListFromRAM);

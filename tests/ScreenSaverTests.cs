@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Garvoria.ePad.ePadCore;
 using Garvoria.ePad.ePadVision;
@@ -67,6 +68,8 @@ namespace ePadTests
                 return stream.ToArray();
             }
         }
+
+        private const string Pen = "01 81 00 02 00 02 40 01";
 
         private static uint U32(byte[] report, int offset) => Pad.U16(report, offset) | (uint)Pad.U16(report, offset + 2) << 16;
 
@@ -189,41 +192,74 @@ namespace ePadTests
         [Fact]
         public void IdlePadShowsTheImagesUntilPenTraffic()
         {
-            int mark = Pad.Mark();
             Add(0, Color.Red);
             ss.TimeOut = 1;
+            ss.Interval = 1;
+            Pad.Input(Pen);                     // the idle time starts again, with the new timeout
+            DateTime idle = DateTime.Now;
+            Thread.Sleep(300);
+            int mark = Pad.Mark();
 
             Assert.True(Pad.WaitUntil(() => Sent(mark, 0x12).Count >= 4));
+            // Shown after one idle second, and drawn again one second later.
+            Assert.True(DateTime.Now - idle >= TimeSpan.FromSeconds(1.8));
             Assert.Equal(new byte[] { 1 }, Sent(mark, 0x1A).Select(r => r[1]));    // started, not ended
             // Row 0 of the 4x2 image at (0,0): four red pixels.
             Assert.Equal(new[] { 0, 0, 4, 0xF800 }, Enumerable.Range(0, 4).Select(i => (int)Pad.U16(Sent(mark, 0x12)[0], 1 + 2 * i)));
 
             mark = Pad.Mark();
-            Pad.Input("01 81 00 02 00 02 40 01");
+            Pad.Input(Pen);
             Assert.True(Pad.WaitUntil(() => Sent(mark, 0x1A).Any(r => r[1] == 2)));
+        }
+
+        /// <summary>
+        /// A second ePadVision, alone on the pad so that its reader takes the input reports, whose
+        /// slideshow of the images added runs.
+        /// </summary>
+        private ePadVision OtherWithRunningShow()
+        {
+            pad.Vision.Close();
+            ePadVision other = new ePadVision();
+            other.Open(0);
+            other.ScreenSaver.TimeOut = 1;
+            int mark = Pad.Mark();
+            Pad.Input(Pen);                     // ends its first idle wait, of the default 30 s
+            Assert.True(Pad.WaitUntil(() => Sent(mark, 0x1A).Count > 0));
+            return other;
         }
 
         [Fact]
         public async Task ReleaseMeEndsARunningSlideshow()
         {
-            int mark = Pad.Mark();
             Add(0, Color.Red);
-            ss.TimeOut = 1;
-            Assert.True(Pad.WaitUntil(() => Sent(mark, 0x1A).Count > 0));    // this pad's show runs on
-            ePadVision other = new ePadVision();
+            ePadVision other = OtherWithRunningShow();
             try
             {
-                other.Open(0);
-                other.ScreenSaver.TimeOut = 1;
-                mark = Pad.Mark();
-                Assert.True(Pad.WaitUntil(() => Sent(mark, 0x1A).Count > 0));    // so this is the other's
-
                 Task release = Task.Run(() => other.ReleaseMe());
                 Assert.Same(release, await Task.WhenAny(release, Task.Delay(5000)));
                 await release;
             }
             finally
             {
+                pad.Reopen();
+            }
+        }
+
+        [Fact]
+        public async Task DisposeEndsARunningSlideshowOnAnOpenPad()
+        {
+            Add(0, Color.Red);
+            ePadVision other = OtherWithRunningShow();
+            try
+            {
+                int mark = Pad.Mark();
+                Task dispose = Task.Run(() => other.ScreenSaver.Dispose());
+                Assert.Same(dispose, await Task.WhenAny(dispose, Task.Delay(5000)));
+                Assert.Equal(new byte[] { 2 }, Sent(mark, 0x1A).Select(r => r[1]));    // the round ended
+            }
+            finally
+            {
+                other.ReleaseMe();
                 pad.Reopen();
             }
         }

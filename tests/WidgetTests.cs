@@ -283,6 +283,7 @@ namespace ePadTests
             string output;
             Assert.Equal(HERROR.F_TIMEOUT, Pad.Error(() => widgets.DisplayPinPad(PinLayout, 1, out output)));
             Assert.Equal(2, Pad.Sent(mark, 0x1C).Count(r => r[2] == 6));
+            Assert.Equal(new[] { 0, 1 }, Pad.Sent(mark, 0x08).Select(r => r[1] & 0x01));    // inking back on
         }
 
         [Fact]

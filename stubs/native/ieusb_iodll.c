@@ -220,7 +220,7 @@ static int file_write(const uint8_t *r)
 {
     uint16_t n = rd16(r + 1);
     if (n > MAX_DATA) return 0;
-    if (!pad.file.open) return 1;  /* the host sends a second end report after exact 960 chunks */
+    if (!pad.file.open) return 1;  /* a write with no file open is ignored */
     if (n == 0) return file_close();
     pad.file.received += n;
     return 1;

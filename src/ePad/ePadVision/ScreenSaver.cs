@@ -135,12 +135,18 @@ namespace Garvoria.ePad.ePadVision
         public virtual void Dispose()
         {
             // The flag is raised before waiting because the SSProcess loop checks m_bStop at the
-            // top of each pass and after each round.
+            // top of each pass and after each round. The traffic event is set until SSProcess
+            // ends, so an idle wait or a running round ends as it would on pen traffic.
             if (iAR != null)
             {
                 m_bStop = true;
-                iAR.AsyncWaitHandle.WaitOne();                
+                do
+                {
+                    m_traffic.Set();
+                } while (!iAR.AsyncWaitHandle.WaitOne(100, false));
                 iAR = null;
+                m_traffic.Close();
+                m_traffic = null;
             }
         }
 
@@ -419,12 +425,13 @@ namespace Garvoria.ePad.ePadVision
                 m_traffic.Reset();
                 if (m_timeOut >= 0)
                 {
-                    // The sleep is m_timeOut*10 ms; for example, a timeout of 30 gives 300 ms.
-                    Thread.Sleep(m_timeOut * 10);
+                    // The wait is m_timeOut seconds; for example, a timeout of 30 gives 30 s. Pen
+                    // traffic, or Dispose, ends it early.
+                    m_traffic.WaitOne(m_timeOut * 1000, false);
                 }
                 else
                 {
-                    Thread.Sleep(_DEFAULT_TIMEOUT * 10);
+                    m_traffic.WaitOne(_DEFAULT_TIMEOUT * 10, false);
                 }
                 // A round is skipped when there was traffic, no images, a timeout of zero or less,
                 // or the device is closed.
@@ -460,16 +467,23 @@ namespace Garvoria.ePad.ePadVision
                 // draw and no traffic check.
                 while (!bToken && m_Images.Count > 0)
                 {
-                    foreach (Image img in m_Images)
+                    // A copy of the list is cycled, so images added or deleted meanwhile do not
+                    // break the round.
+                    foreach (Image img in m_Images.ToArray())
                     {
                         // The traffic event is passed in so that drawing can be cut short. A false
                         // return leaves the image list early.
-                        if (m_provider.DrawBitmap(new Bitmap(img), new Point(0, 0), m_mode, m_traffic))
+                        bool bDrawn;
+                        using (Bitmap bmp = new Bitmap(img))
+                        {
+                            bDrawn = m_provider.DrawBitmap(bmp, new Point(0, 0), m_mode, m_traffic);
+                        }
+                        if (bDrawn)
                         {
                            long before = DateTime.Now.Ticks;
                             // Elapsed time here is counted in 10 ms units, so an interval of 5
-                            // waits 50 ms. The event is polled every 10 ms.
-                            while ((DateTime.Now.Ticks - before) / _100NANOto10MILL < m_interval)
+                            // seconds waits 500 units. The event is polled every 10 ms.
+                            while ((DateTime.Now.Ticks - before) / _100NANOto10MILL < m_interval * 100)
                             {
                                 Thread.Sleep(_TRAFFIC_CHECK_INTERVAL);
                                 if (m_traffic.WaitOne(0, false))

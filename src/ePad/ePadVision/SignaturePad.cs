@@ -192,7 +192,10 @@ namespace Garvoria.ePad.ePadVision
             Graphics delG = Graphics.FromImage(bmp);
             delG.DrawImage(img, 0, 0, bmp.Width, bmp.Height);
             delG.Flush();
+            delG.Dispose();
+            img.Dispose();
             m_provider.DrawBitmap(bmp, pos, ImageDisplayMode.FROMTOP, null);
+            bmp.Dispose();
 	    }
 
         public void SetBackgroundImage(LCDPixelRange range, byte[] imageData)
@@ -201,6 +204,7 @@ namespace Garvoria.ePad.ePadVision
             // The true flag with slot 0 and an empty GUID marks this as the standard background
             // image rather than a slideshow slot.
             m_provider.WriteImageData(img, range.X, range.Y, range.Width, range.Height, true, 0, Guid.Empty);
+            img.Dispose();
         }
 
         public Guid CustomizedBackgroundImageID
@@ -272,6 +276,7 @@ namespace Garvoria.ePad.ePadVision
             // This is the same background write as SetBackgroundImage, but tagged with the
             // caller's GUID.
             m_provider.WriteImageData(img, range.X, range.Y, range.Width, range.Height, true, 0, imageID);
+            img.Dispose();
         }
 
         #endregion

@@ -239,32 +239,36 @@ namespace Garvoria.ePad.ePadVision
 				}
 
 				//wait for a signal of completing or user cancals
-				if (m_provider.m_ePinPad.WaitOne((timeOut != 0) ? timeOut * 1000 : -1, false))
+				try
 				{
-					m_provider.RemoveAllWidgets(false);
+					if (m_provider.m_ePinPad.WaitOne((timeOut != 0) ? timeOut * 1000 : -1, false))
+					{
+						m_provider.RemoveAllWidgets(false);
 
-					//read response from manager. such as "HELLO_K" click "HELLO" or "CANCEL"
-					output = m_provider.m_strPinPadText;
+						//read response from manager. such as "HELLO_K" click "HELLO" or "CANCEL"
+						output = m_provider.m_strPinPadText;
 
-					System.Diagnostics.Debug.WriteLine("PinPad return " + output);
+						System.Diagnostics.Debug.WriteLine("PinPad return " + output);
+					}
+					else
+					{
+						m_provider.RemoveAllWidgets(false);
+						// On a timeout the exception is thrown once inking is turned back on below.
+						throw new ePadException(HERROR.F_TIMEOUT);
+					}
 				}
-				else
+				finally
 				{
-					m_provider.RemoveAllWidgets(false);
-					// On a timeout the exception is thrown before inking is turned back on, so the
-					// ink region stays disabled.
-					throw new ePadException(HERROR.F_TIMEOUT);
+					//enable signature again
+					if(bEnabled)
+					{
+						inkRgn.Enabled = true;
+						m_provider.SignaturePad.InkRegion = inkRgn;
+					}
+
+					// The event is left signaled after the prompt ends.
+					m_provider.m_ePinPad.Set();
 				}
- 
- 				//enable signature again
-				if(bEnabled)
-				{
-					inkRgn.Enabled = true;
-					m_provider.SignaturePad.InkRegion = inkRgn;
-				}
- 
-				// The event is left signaled after the prompt ends.
-				m_provider.m_ePinPad.Set();
 				System.Threading.Thread.Sleep(10);
 			}
 			else

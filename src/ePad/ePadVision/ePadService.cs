@@ -192,13 +192,16 @@ namespace Garvoria.ePad.ePadVision {
 				}
 				// The last byte of the file flushes whatever partial chunk is pending, then sends
 				// the zero-length report. If the file size is an exact multiple of 960, the full
-				// chunk is sent here a second time.
+				// chunk has just been sent and no data is pending, so only the zero-length report
+				// follows.
 				if (index + 1 == filesize) {
 					Debug.WriteLine("Send last one rawData, length = " + writeReq.data.wDataBytes + 
 						", remains=" + remains + 
 						",nStep = " + nStep +
 						",totalsum=" + totalsum);
-					m_provider.SetFeature(sendBuf);
+					if (writeReq.data.wDataBytes != 0) {
+						m_provider.SetFeature(sendBuf);
+					}
 					writeReq.data.wDataBytes = (0);
 					Debug.WriteLine("Send zero length = " + writeReq.data.wDataBytes + 
 						" pkt to device,totalsum=" + totalsum);
@@ -572,38 +575,42 @@ namespace Garvoria.ePad {
 		public static extern void CloseDevice(System.IntPtr USBIOptr, 
 			System.IntPtr hDevice);
 
-		//BOOL HidGetFWRevision(HANDLE hDevice,USHORT *p_bcdVersion);
+		//BOOLEAN HidGetFWRevision(HANDLE hDevice,USHORT *p_bcdVersion);
 		[DllImport("ieusb_iodll.dll", 
 			 EntryPoint = "?GetFWRevision@Cieusb_iodll@@QAEEPAXPAG@Z", 
 			 CallingConvention = CallingConvention.ThisCall )]
+		[return: MarshalAs(UnmanagedType.U1)]
 		public static extern bool GetFWRevision( System.IntPtr USBIOptr,
 			System.IntPtr hDevice, 
 			out System.UInt32 p_bcdVersion);
 
-		//BOOL GetDataReportSize(HANDLE hDevice,DWORD *pInputReportlength,DWORD *pFeatureReportLength, DWORD *pOutputReportLength);
+		//BOOLEAN GetDataReportSize(HANDLE hDevice,DWORD *pInputReportlength,DWORD *pFeatureReportLength, DWORD *pOutputReportLength);
 		[DllImport("ieusb_iodll.dll", 
 			 EntryPoint = "?GetDataReportSize@Cieusb_iodll@@QAEEPAXPAK11@Z", 
 			 CallingConvention = CallingConvention.ThisCall)]
+		[return: MarshalAs(UnmanagedType.U1)]
 		public static extern bool GetDataReportSize(System.IntPtr USBIOptr,
 			System.IntPtr hDevice, 
 			out System.IntPtr pInputReportlength, 
 			out System.IntPtr pFeatureReportLength, 
 			out System.IntPtr pOutputReportLength);
 
-		//BOOL GetOverlappedResult(HANDLE hDevice, LPOVERLAPPED lpOverlapped, LPDWORD lpNumberOfBytesTransferred,BOOL bWait);
+		//BOOLEAN GetOverlappedResult(HANDLE hDevice, LPOVERLAPPED lpOverlapped, LPDWORD lpNumberOfBytesTransferred,BOOL bWait);
 		[DllImport("ieusb_iodll.dll", 
 			 EntryPoint = "?GetOverlappedResult@Cieusb_iodll@@QAEEPAXPAU_OVERLAPPED@@PAKH@Z", 
 			 CallingConvention = CallingConvention.ThisCall )]
+		[return: MarshalAs(UnmanagedType.U1)]
 		public static extern bool GetOverlappedResult(System.IntPtr USBIOptr,
 			System.IntPtr hDevice, 
 			ref System.Threading.NativeOverlapped lpOverlapped, 
 			out System.UInt32 lpNumberOfBytesTransferred, 
 			bool bWait );
 
-		//BOOL ReadFile(HANDLE hDevice, LPVOID lpBuffer, DWORD nNumberOfBytesToRead,LPDWORD lpNumberOfBytesRead, LPOVERLAPPED lpOverlapped);
+		//BOOLEAN ReadFile(HANDLE hDevice, LPVOID lpBuffer, DWORD nNumberOfBytesToRead,LPDWORD lpNumberOfBytesRead, LPOVERLAPPED lpOverlapped);
 		[DllImport("ieusb_iodll.dll", 
 			 EntryPoint = "?ReadFile@Cieusb_iodll@@QAEEPAX0KPAKPAU_OVERLAPPED@@@Z", 
 			 CallingConvention = CallingConvention.ThisCall )]
+		[return: MarshalAs(UnmanagedType.U1)]
 		public static extern bool ReadFile(System.IntPtr USBIOptr,
 			System.IntPtr hDevice, 
 			System.IntPtr lpBuffer, 
@@ -622,16 +629,18 @@ namespace Garvoria.ePad {
 		[DllImport("ieusb_iodll.dll",
 			 EntryPoint = "?HidGetIndexedString@Cieusb_iodll@@QAEEPAXK0K@Z",
 			 CallingConvention = CallingConvention.ThisCall )]
+		[return: MarshalAs(UnmanagedType.U1)]
 		public static extern bool HidGetIndexedString(System.IntPtr USBIOptr,
 			System.IntPtr hDevice,
 			System.UInt32 StringIndex,
-			out System.IntPtr Buffer,
-			out System.UInt32 BufferLength);
+			System.IntPtr Buffer,
+			System.UInt32 BufferLength);
 
 		// bool HidGetFeature(HANDLE hDevice,void *ReportBuffer,ULONG ReportBufferLength);
 		[DllImport("ieusb_iodll.dll",
 			 EntryPoint = "?HidGetFeature@Cieusb_iodll@@QAEEPAX0K@Z",
 			 CallingConvention = CallingConvention.ThisCall)]
+		[return: MarshalAs(UnmanagedType.U1)]
 		public static extern bool HidGetFeature(System.IntPtr USBIOptr,
 			System.IntPtr hDevice,
 			byte[] ReportBuffer,
@@ -641,6 +650,7 @@ namespace Garvoria.ePad {
 		[DllImport("ieusb_iodll.dll",
 			 EntryPoint = "?HidSetFeature@Cieusb_iodll@@QAEEPAX0K@Z",
 			 CallingConvention = CallingConvention.ThisCall)]
+		[return: MarshalAs(UnmanagedType.U1)]
 		public static extern bool HidSetFeature(System.IntPtr USBIOptr,
 			System.IntPtr hDevice,
 			byte[] ReportBuffer,
@@ -650,6 +660,7 @@ namespace Garvoria.ePad {
 		[DllImport("ieusb_iodll.dll",
 			 EntryPoint = "?GetVidPid@Cieusb_iodll@@QAEEPAXPAG1@Z",
 			 CallingConvention = CallingConvention.ThisCall )]
+		[return: MarshalAs(UnmanagedType.U1)]
 		public static extern bool GetVidPid(System.IntPtr USBIOptr,
 			System.IntPtr hDevice,
 			out System.IntPtr pVID,
@@ -662,10 +673,11 @@ namespace Garvoria.ePad {
 		public static extern System.IntPtr GetHandle(System.IntPtr USBIOptr,
 			 System.IntPtr hDevice);
 
-		// BOOL CancelIo(HANDLE hDevice);
+		// BOOLEAN CancelIo(HANDLE hDevice);
 		[DllImport("ieusb_iodll.dll",
 			 EntryPoint = "?CancelIo@Cieusb_iodll@@QAEEPAX@Z",
 			 CallingConvention = CallingConvention.ThisCall )]
+		[return: MarshalAs(UnmanagedType.U1)]
 		public static extern bool CancelIo(System.IntPtr USBIOptr,
 			System.IntPtr hDevice);
 
