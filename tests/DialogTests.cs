@@ -24,6 +24,9 @@ namespace ePadTests
         [Fact]
         public void DialogShowsThePadAndAppliesAChangedSetting()
         {
+            ScreenSaver ss = pad.Vision.ScreenSaver;
+            ImageDisplayMode mode = ss.DisplayMode;
+            ss.DisplayMode = ImageDisplayMode.FROMTOP;
             try
             {
                 using (frmProperties dialog = new frmProperties(pad.Vision))
@@ -45,6 +48,9 @@ namespace ePadTests
 
                     Assert.Equal(6, Assert.Single(Pad.Sent(mark, 0x08))[14]);
                     Assert.Equal(6, pad.Vision.SignaturePad.InkRegion.PenWidth);
+                    // The screen saver keeps its mode and is stored on the device.
+                    Assert.Equal(ImageDisplayMode.FROMTOP, ss.DisplayMode);
+                    Assert.NotEmpty(Pad.Sent(mark, 0x1B));
                     Assert.False(apply.Enabled);
 
                     penWidth.Value = 3;
@@ -55,6 +61,7 @@ namespace ePadTests
             }
             finally
             {
+                ss.DisplayMode = mode;
                 pad.Vision.ResetDefaults(DeviceDefaults.FACTORYDEFAULT);
             }
         }

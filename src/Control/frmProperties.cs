@@ -175,6 +175,11 @@ namespace Garvoria.Control
             {
                 components.Dispose();
             }
+            // Pairs with the subscription in the constructor.
+            if (disposing && (m_VisionInstance != null))
+            {
+                m_VisionInstance.NotificationDataEvent -= new EventDataDelegate(WidgetDataHandler);
+            }
             base.Dispose(disposing);
         }
 
@@ -1525,6 +1530,10 @@ namespace Garvoria.Control
                     
             // Display the screen saver settings
             numlblSSImageInterval.Value = m_VisionInstance.ScreenSaver.Interval;   
+            // The combo items follow the enums, which start at 1. Any mode other than MOSAIC is
+            // drawn top-down, so it shows as Top-Down.
+            cmbSSImagesRepository.SelectedIndex = (int)m_VisionInstance.ScreenSaver.DefaultRepository - 1;
+            cmbSSImageTransition.SelectedIndex = m_VisionInstance.ScreenSaver.DisplayMode == ImageDisplayMode.MOSAIC ? 0 : 1;
             
         }
         
@@ -1708,8 +1717,8 @@ namespace Garvoria.Control
                 m_VisionInstance.ScreenSaver.Enabled = chkSSStartWhenIdle.Checked;
                 m_VisionInstance.ScreenSaver.EnableStandAlone = chkSSStartWhenNotInUse.Checked;
                 m_VisionInstance.ScreenSaver.TimeOut = (int)numSSWaitSeconds.Value;
-                m_VisionInstance.ScreenSaver.DefaultRepository = (Repository)cmbSSImagesRepository.SelectedIndex;
-                m_VisionInstance.ScreenSaver.DisplayMode = (ImageDisplayMode)cmbSSImageTransition.SelectedIndex;
+                m_VisionInstance.ScreenSaver.DefaultRepository = (Repository)(cmbSSImagesRepository.SelectedIndex + 1);
+                m_VisionInstance.ScreenSaver.DisplayMode = (ImageDisplayMode)(cmbSSImageTransition.SelectedIndex + 1);
                 m_VisionInstance.ScreenSaver.Interval = (short)numlblSSImageInterval.Value;
                 // Screen saver settings are stored in the repository just assigned from the combo
                 // box.
@@ -1761,6 +1770,7 @@ namespace Garvoria.Control
                 // Pending messages are processed so the re-enabled buttons paint before the device
                 // call runs on the UI thread.
                 Application.DoEvents();
+                IsCalibrating = false;
                 m_VisionInstance.SignaturePad.CancelCalibration();
             }
             else
@@ -1786,12 +1796,12 @@ namespace Garvoria.Control
                 // Pending messages are processed so the disabled buttons and the "Abort" text show
                 // before the device starts calibrating.
                 Application.DoEvents();
+                IsCalibrating = true;
                 m_VisionInstance.SignaturePad.DoCalibration();
             }
-            // The flag flips only after the device call returns. If DoCalibration or
-            // CancelCalibration throws, the flag keeps its old value while the buttons already
-            // show the new mode.
-            IsCalibrating = !IsCalibrating;
+            // The flag is set before the device call, so it matches the buttons even if
+            // DoCalibration or CancelCalibration throws. After a failed start, Abort leaves the
+            // calibration mode.
         }
 
         /// <summary>
@@ -1861,57 +1871,68 @@ namespace Garvoria.Control
                 transferDlg.Show(this);
                 transferDlg.Update();
 
-                // delete all images from device
-                int imgCnt = m_VisionInstance.ScreenSaver.ImageCount;
-                // Images are deleted from the highest index down so the indices still to be
-                // deleted stay valid after each removal.
-                for (int Cnt = imgCnt - 1; Cnt >= 0; Cnt--)
-                    m_VisionInstance.ScreenSaver.DeleteImage(Cnt);
-
-                // load new images
-                ImageConverter convImgToByte = new ImageConverter();
-                int picsProgress = 0;
-                foreach (Image picImage in dlgBrowser.SelectedImages)
-                {
-                    Byte[] picBytes = (Byte[])convImgToByte.ConvertTo(picImage, typeof(Byte[]));
-
-                    try
-                    {
-                        // The device index advances only after a successful add. An image rejected
-                        // with ePadException is skipped without leaving a gap. For example, if the
-                        // 2nd of 3 images fails, the others land at 0 and 1.
-                        m_VisionInstance.ScreenSaver.AddImage(picsProgress, picBytes);
-                    }
-                    catch (ePadException)
-                    {
-                        continue;
-                    }
-                    picsProgress++;
-                }
-
-                // Save the seetings in the default repository
                 try
                 {
-                    m_VisionInstance.ScreenSaver.StoreSettings(m_VisionInstance.ScreenSaver.DefaultRepository);
+                    // delete all images from device
+                    int imgCnt = m_VisionInstance.ScreenSaver.ImageCount;
+                    // Images are deleted from the highest index down so the indices still to be
+                    // deleted stay valid after each removal.
+                    for (int Cnt = imgCnt - 1; Cnt >= 0; Cnt--)
+                        m_VisionInstance.ScreenSaver.DeleteImage(Cnt);
+
+                    // load new images
+                    ImageConverter convImgToByte = new ImageConverter();
+                    int picsProgress = 0;
+                    foreach (Image picImage in dlgBrowser.SelectedImages)
+                    {
+                        Byte[] picBytes = (Byte[])convImgToByte.ConvertTo(picImage, typeof(Byte[]));
+
+                        try
+                        {
+                            // The device index advances only after a successful add. An image rejected
+                            // with ePadException is skipped without leaving a gap. For example, if the
+                            // 2nd of 3 images fails, the others land at 0 and 1.
+                            m_VisionInstance.ScreenSaver.AddImage(picsProgress, picBytes);
+                        }
+                        catch (ePadException)
+                        {
+                            continue;
+                        }
+                        picsProgress++;
+                    }
+
+                    // Save the seetings in the default repository
+                    try
+                    {
+                        m_VisionInstance.ScreenSaver.StoreSettings(m_VisionInstance.ScreenSaver.DefaultRepository);
+                    }
+                    catch (Exception ex)
+                    {
+                       MessageBox.Show("Loading the images to device failed because of " + ex.Message.ToString() +
+                            " Please reselect screen saver images.", "ePad-vision Settings", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
+
+                    m_VisionInstance.ScreenSaver.Stop();
+
+                    // Free the images in the device CRAM
+                    imgCnt = m_VisionInstance.ScreenSaver.ImageCount;
+                    // Once the settings are stored, the uploaded images are cleared from the device
+                    // working memory again.
+                    for (int Cnt = imgCnt - 1; Cnt >= 0; Cnt--)
+                        m_VisionInstance.ScreenSaver.DeleteImage(Cnt);
                 }
-                catch (Exception ex)
+                catch
                 {
-                   MessageBox.Show("Loading the images to device failed because of " + ex.Message.ToString() +
-                        " Please reselect screen saver images.", "ePad-vision Settings", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    if (RegKey != null)
+                        RegKey.Close();
+                    throw;
                 }
-
-                m_VisionInstance.ScreenSaver.Stop();
-                Enabled = true;
-
-                // Free the images in the device CRAM
-                imgCnt = m_VisionInstance.ScreenSaver.ImageCount;
-                // Once the settings are stored, the uploaded images are cleared from the device
-                // working memory again.
-                for (int Cnt = imgCnt - 1; Cnt >= 0; Cnt--)
-                    m_VisionInstance.ScreenSaver.DeleteImage(Cnt);
-
-                transferDlg.Close();
-                Cursor.Current = Cursors.Default;
+                finally
+                {
+                    Enabled = true;
+                    transferDlg.Close();
+                    Cursor.Current = Cursors.Default;
+                }
 
                 // save path to folder just browsed in the registry
                 try
@@ -2006,11 +2027,22 @@ namespace Garvoria.Control
 
                 // This call blocks the UI thread. The form stays disabled and the wait cursor
                 // stays up until it returns.
-                m_VisionInstance.SignaturePad.SetBackgroundImage(dlgBrowser.ImagePixelRange, picBytes);
-
-                Enabled = true;
-                transferDlg.Close();
-                Cursor.Current = Cursors.Default;
+                try
+                {
+                    m_VisionInstance.SignaturePad.SetBackgroundImage(dlgBrowser.ImagePixelRange, picBytes);
+                }
+                catch
+                {
+                    if (RegKey != null)
+                        RegKey.Close();
+                    throw;
+                }
+                finally
+                {
+                    Enabled = true;
+                    transferDlg.Close();
+                    Cursor.Current = Cursors.Default;
+                }
 
                 // save path to folder just browsed in the registry
                 try
@@ -2096,8 +2128,10 @@ namespace Garvoria.Control
                 {
                     m_VisionInstance.ScreenSaver.StoreSettings(m_VisionInstance.ScreenSaver.DefaultRepository);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    MessageBox.Show("Storing the screen saver defaults failed because of " + ex.Message.ToString(),
+                        "ePad-vision Settings", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
 
                 SetInkProp();
