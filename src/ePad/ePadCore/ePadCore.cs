@@ -167,6 +167,10 @@ namespace Garvoria.ePad.ePadCore
 
                     if (1 == nRes)
                     {
+                        // As on a timeout, the pending read is cancelled and waited for before
+                        // its buffer is freed.
+                        IOHelper.CancelIo(this.m_IOInstance, hFile);
+                        IOHelper.GetOverlappedResult(this.m_IOInstance, hFile, ref olReaderR1, out nBytesRead, true);
                         Marshal.FreeHGlobal(ptrRead);
                         break; // from while() directly.
                     }
