@@ -272,7 +272,7 @@ namespace ePadTests
             Dictionary<int, string> captions = Pad.Sent(mark, 30).ToDictionary(r => (int)r[1], r => Text(r, 25));
             Assert.Equal(PinPadConstants.OK_BUTTON_DEFAULTTEXT, captions[(int)PinPadControls.FUN_OK]);
             Assert.Equal(PinPadConstants.CANCEL_BUTTON_DEFAULTTEXT, captions[(int)PinPadControls.FUN_CANCEL]);
-            Assert.Equal(PinPadConstants.BACKSPACE_BUTTON_DEFULTTEXT, captions[(int)PinPadControls.FUN_BACKSPACE]);
+            Assert.Equal(PinPadConstants.BACKSPACE_BUTTON_DEFAULTTEXT, captions[(int)PinPadControls.FUN_BACKSPACE]);
             Assert.Equal("3", captions[(int)PinPadControls.NUM_3]);
         }
 

@@ -1423,8 +1423,8 @@ namespace Garvoria.Control
             
             // Find out if 'Auto Clear'
             int sec = m_VisionInstance.InkRegion.InkTrailsTimeout;                       
-            bool InkEnabled = m_VisionInstance.InkRegion.ShowInkTrails;
-            if (InkEnabled)
+            bool showInkTrails = m_VisionInstance.InkRegion.ShowInkTrails;
+            if (showInkTrails)
             {
                 // Trails are on with a positive timeout in Auto Clear mode. A timeout of 0 means
                 // Always On.
@@ -1543,14 +1543,14 @@ namespace Garvoria.Control
         private void SetFont()
         {
             // Display the SIF settings
-            string Flashtemp = String.Format("Total Space: {0} KB   Available Space: {1} KB",
+            string flashSpaceText = String.Format("Total Space: {0} KB   Available Space: {1} KB",
                 m_VisionInstance.TotalFlashSpace, m_VisionInstance.AvailableStorageSpace);
 
-            string RAMtemp = String.Format("Total Space: {0} KB   Available Space: {1} KB ",
+            string ramSpaceText = String.Format("Total Space: {0} KB   Available Space: {1} KB ",
                 m_VisionInstance.TotalRAMSpace, m_VisionInstance.AvailableRAMSpace);
 
-            SpaceInFlash.Text = Flashtemp;
-            SpaceInRam.Text = RAMtemp;
+            SpaceInFlash.Text = flashSpaceText;
+            SpaceInRam.Text = ramSpaceText;
             SIFinRam.Items.Clear();
             ramlist = m_VisionInstance.SIFonts.GetFontListFromRAM;
             foreach (FontEntry ramfont in ramlist)
@@ -1882,7 +1882,7 @@ namespace Garvoria.Control
 
                     // load new images
                     ImageConverter convImgToByte = new ImageConverter();
-                    int picsProgress = 0;
+                    int nextImageIndex = 0;
                     foreach (Image picImage in dlgBrowser.SelectedImages)
                     {
                         Byte[] picBytes = (Byte[])convImgToByte.ConvertTo(picImage, typeof(Byte[]));
@@ -1892,13 +1892,13 @@ namespace Garvoria.Control
                             // The device index advances only after a successful add. An image rejected
                             // with ePadException is skipped without leaving a gap. For example, if the
                             // 2nd of 3 images fails, the others land at 0 and 1.
-                            m_VisionInstance.ScreenSaver.AddImage(picsProgress, picBytes);
+                            m_VisionInstance.ScreenSaver.AddImage(nextImageIndex, picBytes);
                         }
                         catch (ePadException)
                         {
                             continue;
                         }
-                        picsProgress++;
+                        nextImageIndex++;
                     }
 
                     // Save the seetings in the default repository

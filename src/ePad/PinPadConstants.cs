@@ -6,7 +6,7 @@ namespace Garvoria.ePad
 		/// Default caption for the pin pad backspace key, used when the layout supplies no text of
 		/// its own.
 		/// </summary>
-		public const string BACKSPACE_BUTTON_DEFULTTEXT = "BACKSPACE";
+		public const string BACKSPACE_BUTTON_DEFAULTTEXT = "BACKSPACE";
 		public const string OK_BUTTON_DEFAULTTEXT = "OK";
 		public const string CANCEL_BUTTON_DEFAULTTEXT = "CANCEL";
         /// <summary>

@@ -89,7 +89,7 @@ namespace Garvoria.ePad
         {
 
 
-            AddInsetUSBHandler();
+            AddInsertUSBHandler();
             AddRemoveUSBHandler();
 
         }
@@ -142,7 +142,7 @@ namespace Garvoria.ePad
             }
         }
 
-        public void AddInsetUSBHandler()
+        public void AddInsertUSBHandler()
         {
             WqlEventQuery q;
             ManagementScope scope = new ManagementScope("root\\CIMV2");

@@ -105,7 +105,7 @@ namespace Garvoria.ePad
                 bSysCal = 0x40,
                 bReportRate = 0x20,
                 bInkRegion = 0x10,
-                bBackLigh = 0x08,
+                bBackLight = 0x08,
                 bDesktopColors = 0x04,
                 bAllTunedSettings = 0x02
             };

@@ -77,7 +77,7 @@ namespace Garvoria.ePad.ePadCore
         /// Backing delegate for USBInDataReportEvent; the synchronized accessors lock this instance
         /// while handlers are added or removed.
         /// </summary>
-        private USBInReportDelegate h;
+        private USBInReportDelegate usbInReportHandler;
 
         private IntPtr m_IOInstance;
 
@@ -86,13 +86,13 @@ namespace Garvoria.ePad.ePadCore
             [MethodImplAttribute(MethodImplOptions.Synchronized)]
             add
             {
-                this.h += value;
+                this.usbInReportHandler += value;
             }
 
             [MethodImplAttribute(MethodImplOptions.Synchronized)]
             remove
             {
-                this.h -= value;
+                this.usbInReportHandler -= value;
             }
         }
 
@@ -585,9 +585,9 @@ namespace Garvoria.ePad.ePadCore
 
         internal virtual void InformInReport(byte[] rept)
         {
-            if (this.h != null)
+            if (this.usbInReportHandler != null)
             {
-                this.h(rept);
+                this.usbInReportHandler(rept);
             }
             return;
         }

@@ -46,7 +46,7 @@ namespace Garvoria.ePad.ePadVision
         private int sampleIndex;
 
 		//flag, change to another target
-		private bool bChangeTaret;
+		private bool bChangeTarget;
 
         //number of raw ITO samples collected for the current target
         private int nPoints;
@@ -58,7 +58,7 @@ namespace Garvoria.ePad.ePadVision
 
 		//if target has been changed, return true.
 		//it is used for if we display target text
-		public bool IsTargetChanged(){return bChangeTaret;}
+		public bool IsTargetChanged(){return bChangeTarget;}
 
 		/// <summary>
 		/// Number of samples currently held for the target, between 0 and MAX_POINTS.
@@ -98,7 +98,7 @@ namespace Garvoria.ePad.ePadVision
 			Cal_Point = new Point[SAMPLE_POINT_NUM];
 			ITO_Point = new Point[SAMPLE_POINT_NUM];
 
-			bChangeTaret = false;
+			bChangeTarget = false;
 		}
 		#endregion
 
@@ -113,7 +113,7 @@ namespace Garvoria.ePad.ePadVision
 			{
 				// Cleared on every call, so IsTargetChanged is true only right after the call that
 				// accepted a target.
-				bChangeTaret = false;
+				bChangeTarget = false;
 
 				// Samples with zero pressure, such as a pen lift, are ignored.
 				if(p > 0)
@@ -164,7 +164,7 @@ namespace Garvoria.ePad.ePadVision
 
 								sampleIndex++;
 
-								bChangeTaret = true;
+								bChangeTarget = true;
 								// After the fifth target no new target is drawn and the samples
 								// are not cleared; sampleIndex stays at 5 and the caller goes on
 								// to ApplyCalibration.
@@ -343,13 +343,13 @@ namespace Garvoria.ePad.ePadVision
 			byte[]	rawData;
 
 			//1. prompt calibration text
-			ePadVisionUSB_IO.GraphicReport	GrapReport = new ePadVisionUSB_IO.GraphicReport();
+			ePadVisionUSB_IO.GraphicReport	graphicReport = new ePadVisionUSB_IO.GraphicReport();
 
-			GrapReport.reportID = 19;
-			GrapReport.data.type = ePadVisionUSB_IO.GraphicType.CAL_PROMPT_TEXT;
-			GrapReport.data.DrawMode = 0x80;
+			graphicReport.reportID = 19;
+			graphicReport.data.type = ePadVisionUSB_IO.GraphicType.CAL_PROMPT_TEXT;
+			graphicReport.data.DrawMode = 0x80;
 
-			rawData = Helper.ObjectToRawData(GrapReport);
+			rawData = Helper.ObjectToRawData(graphicReport);
 
 			color.red = 0xff;
 			pt.x = 240;
@@ -378,8 +378,8 @@ namespace Garvoria.ePad.ePadVision
 			m_provider.SetFeature(rawData);
 			
 			//2. draw target point
-			GrapReport.data.type = ePadVisionUSB_IO.GraphicType.CAL_POINT;
-			GrapReport.data.DrawMode = 0;
+			graphicReport.data.type = ePadVisionUSB_IO.GraphicType.CAL_POINT;
+			graphicReport.data.DrawMode = 0;
 
 			//color
 			color.red = 0;
@@ -395,7 +395,7 @@ namespace Garvoria.ePad.ePadVision
 
 			// The report is serialized again, so nothing from the prompt bytes carries over. In
 			// this layout the color goes at offset 3 and the point at offset 7.
-			rawData = Helper.ObjectToRawData(GrapReport);
+			rawData = Helper.ObjectToRawData(graphicReport);
 
 			for (int i=0;i<colorBuf.Length;i++)
 			{rawData[3+i] = colorBuf[i];}

@@ -37,9 +37,9 @@ namespace Garvoria.ePad.ePadVision
         private bool m_bStandAlone;      
         private bool m_bStop;
 
-        delegate void SSPorcessDelegate();
+        delegate void SSProcessDelegate();
         /// <summary>
-        /// The event is set by SiganalTraffic whenever pen traffic arrives. SSProcess polls it to
+        /// The event is set by SignalTraffic whenever pen traffic arrives. SSProcess polls it to
         /// skip or end a slideshow round.
         /// </summary>
         private ManualResetEvent m_traffic;
@@ -124,7 +124,7 @@ namespace Garvoria.ePad.ePadVision
             m_provider = provider;
             m_traffic = new ManualResetEvent(false);
             _SetDefaults();
-            iAR = new SSPorcessDelegate(SSProcess).BeginInvoke(null, null);
+            iAR = new SSProcessDelegate(SSProcess).BeginInvoke(null, null);
         }
 
         #region IScreenSaver Members
@@ -403,7 +403,7 @@ namespace Garvoria.ePad.ePadVision
         }
         #endregion
 
-        internal void SiganalTraffic()
+        internal void SignalTraffic()
         {
             if (null != m_traffic)
             {

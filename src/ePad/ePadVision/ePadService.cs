@@ -370,8 +370,8 @@ namespace Garvoria.ePad.ePadVision {
 				ePadVisionUSB_IO.FontsTable fontsTable = new ePadVisionUSB_IO.FontsTable();
 				byte[] oneEntry = new byte[Marshal.SizeOf(fontsTable)];
 				int start = 4;
-				int valid_flash_fonts = 0;
-				int max_fonts_in_flash = rpt.info[1];
+				int valid_ram_fonts = 0;
+				int max_fonts_in_ram = rpt.info[1];
 				for(int i = 0; i < 25; i++) {
 					if (i != 0) {
 						start += oneEntry.Length;
@@ -399,11 +399,11 @@ namespace Garvoria.ePad.ePadVision {
 								System.Text.Encoding.ASCII.GetString (nameBuffer),
 								fontsTable.fontSize);
 						fontList.Add(entry);
-						valid_flash_fonts += 1;
+						valid_ram_fonts += 1;
 						// Parsing stops once the reported count of used entries has been
 						// collected. If info[1] is 0 the count never matches, and all 25 slots are
 						// scanned.
-						if (valid_flash_fonts == max_fonts_in_flash) break;
+						if (valid_ram_fonts == max_fonts_in_ram) break;
 					}
 				}
 				return fontList;

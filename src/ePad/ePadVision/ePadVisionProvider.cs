@@ -703,7 +703,7 @@ namespace Garvoria.ePad.ePadVision
             switch (control)
             {
                 case PinPadControls.FUN_BACKSPACE:
-                    return PinPadConstants.BACKSPACE_BUTTON_DEFULTTEXT;
+                    return PinPadConstants.BACKSPACE_BUTTON_DEFAULTTEXT;
                 case PinPadControls.FUN_OK:
                     return PinPadConstants.OK_BUTTON_DEFAULTTEXT;
                 case PinPadControls.FUN_CANCEL:
@@ -784,7 +784,7 @@ namespace Garvoria.ePad.ePadVision
             if (rept[0] == (byte)INPUT_REPORT_ID.PEN_DATA_RPT_ID)
             {
                 ePadInk.DATA_REPORT pen = (ePadInk.DATA_REPORT)Helper.RawDataToObject(ref rept, typeof(ePadInk.DATA_REPORT));
-                m_screenSaver.SiganalTraffic();
+                m_screenSaver.SignalTraffic();
                 Calibration cal = m_calibration;
                 if (cal != null)
                 {
