@@ -261,7 +261,7 @@ namespace Garvoria.ePad.ePadVision
         public void AddImage(int index, byte[] imageData)
         {
             int insertIndex = m_Images.Count >= index ? index : m_Images.Count;
-            if (m_Images.Count >= 10)
+            if (m_Images.Count >= Const.MAX_SS_IMAGES)
             {
                 throw new ePadException(HERROR.F_TOOLONG);
             }

@@ -63,8 +63,8 @@ namespace Garvoria.ePad.ePadVision
             {
                 // Pen width must be within 1..10 inclusive. Anything else is rejected before the
                 // provider is touched.
-                if (value.PenWidth > 10 ||
-                    value.PenWidth < 1)
+                if (value.PenWidth > Const.MAX_PEN_WIDTH ||
+                    value.PenWidth < Const.MIN_PEN_WIDTH)
                 {
                     throw new ePadException(HERROR.F_INVALIDVALUE);
                 }
@@ -77,8 +77,8 @@ namespace Garvoria.ePad.ePadVision
         /// </summary>
         public void SetInkRegion(ref InkRegion ink)
         {
-            if (ink.PenWidth > 10 ||
-                    ink.PenWidth < 1)
+            if (ink.PenWidth > Const.MAX_PEN_WIDTH ||
+                    ink.PenWidth < Const.MIN_PEN_WIDTH)
             {
                 throw new ePadException(HERROR.F_INVALIDVALUE);
             }

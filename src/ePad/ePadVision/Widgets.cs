@@ -354,14 +354,11 @@ namespace Garvoria.ePad.ePadVision
 			ePadVisionUSB_IO.WidgetReport	w_rpt = new ePadVisionUSB_IO.WidgetReport();
 			byte[]	rawData;
 
-			//max count
-			const int MAX_LEN = 960;
-
 			// The ID must be 1..200, the width 40..480 and the height 20..272; anything else
 			// throws before a report is built.
-			if (info.WidgetID > 200|| info.WidgetID < 1
-				|| info.Width > 480 || info.Width < 40
-				|| info.Height > 272 || info.Height < 20)
+			if (info.WidgetID > ePadVisionUSB_IO.Const.MAX_WIDGET_ID|| info.WidgetID < ePadVisionUSB_IO.Const.MIN_WIDGET_ID
+				|| info.Width > ePadVisionUSB_IO.Const.MAX_WIDGET_WIDTH || info.Width < ePadVisionUSB_IO.Const.MIN_WIDGET_WIDTH
+				|| info.Height > ePadVisionUSB_IO.Const.MAX_WIDGET_HEIGHT || info.Height < ePadVisionUSB_IO.Const.MIN_WIDGET_HEIGHT)
 			{
 				throw new ePadException(HERROR.F_INVALIDVALUE);
 			}
@@ -393,7 +390,7 @@ namespace Garvoria.ePad.ePadVision
 			if (info.Text != null)
 			{
 				//max count
-				int	bufLen = MAX_LEN;
+				int	bufLen = ePadVisionUSB_IO.Const.MAX_REPORT_DATA_SIZE;
 
 				UTF8Encoding utf8Encoding = new UTF8Encoding();	
 				Byte[] textBuf = utf8Encoding.GetBytes(info.Text);
@@ -421,14 +418,14 @@ namespace Garvoria.ePad.ePadVision
 		public void UniSetWidgetText(byte widgetID, string text)
 		{
 			// Uses the same 1..200 ID range as UniCreateWidget; a null text is rejected as well.
-			if (widgetID > 200 || widgetID < 1 )
+			if (widgetID > ePadVisionUSB_IO.Const.MAX_WIDGET_ID || widgetID < ePadVisionUSB_IO.Const.MIN_WIDGET_ID )
 				throw new ePadException(HERROR.F_INVALIDVALUE);
 
 			//length
 			if (text != null)
 			{
 				//max count
-				int	bufLen = 960;
+				int	bufLen = ePadVisionUSB_IO.Const.MAX_REPORT_DATA_SIZE;
 
 				ePadVisionUSB_IO.WidgetTextReport	txtRpt = new ePadVisionUSB_IO.WidgetTextReport();
 				txtRpt.reportID = 31;

@@ -126,9 +126,9 @@ namespace Garvoria.ePad.ePadVision {
 			openReqRpt.reportID = 0x29;	// RID_IE_FILENAME
 
 			if (destination == 1 /* INT_FONTSFLASH */) {
-				ffi.fileUsage = 0x21;
+				ffi.fileUsage = (byte)ePadVisionUSB_IO.FILE_USAGE.FONT_SIF_WRITE;
 			} else if (destination == 2 /* INT_FONTSRAM */) {
-				ffi.fileUsage = 0x24;
+				ffi.fileUsage = (byte)ePadVisionUSB_IO.FILE_USAGE.FONT_SIF_RAM;
 			}
 			ffi.fileLength = (uint)filesize;
 			ffi.fontId = fontId;
@@ -159,7 +159,7 @@ namespace Garvoria.ePad.ePadVision {
 				writeReq.reportID = 0x26;		// RID_IE_FONTSRAMBUFF 
 			}
 			int remains = filesize;
-			writeReq.data.wDataBytes = (ushort)(remains > 960 ? 960 : remains);
+			writeReq.data.wDataBytes = (ushort)(remains > ePadVisionUSB_IO.Const.MAX_REPORT_DATA_SIZE ? ePadVisionUSB_IO.Const.MAX_REPORT_DATA_SIZE : remains);
 			sendBuf = Helper.ObjectToRawData(writeReq);
 			//write report
 			 ulong totalsum = 0;
@@ -186,7 +186,7 @@ namespace Garvoria.ePad.ePadVision {
 						nStep = 2;
 						// remains has not yet been decremented for the byte just sent, so
 						// remains-1 is the count still left for a short final chunk.
-						writeReq.data.wDataBytes = (ushort)(remains > 960 ? 960 : (remains-1));
+						writeReq.data.wDataBytes = (ushort)(remains > ePadVisionUSB_IO.Const.MAX_REPORT_DATA_SIZE ? ePadVisionUSB_IO.Const.MAX_REPORT_DATA_SIZE : (remains-1));
 						sendBuf = Helper.ObjectToRawData(writeReq);
 					}
 				}
@@ -259,7 +259,7 @@ namespace Garvoria.ePad.ePadVision {
 				openReqRpt.reportID = 0x29;	// RID_IE_FILENAME
 
 				if (source == 1 /* INT_FONTSFLASH */) {
-					ffi.fileUsage = 0x22;
+					ffi.fileUsage = (byte)ePadVisionUSB_IO.FILE_USAGE.FONT_SIF_DELETE;
 				}
 				// A delete sends only the name. Length and id are left at 0.
 				ffi.fileLength = 0;
@@ -319,7 +319,7 @@ namespace Garvoria.ePad.ePadVision {
 			ePadVisionUSB_IO.FontFileInfo ffi = new ePadVisionUSB_IO.FontFileInfo();
 			openReqRpt.reportID = 0x29;	// RID_IE_FILENAME
 
-			ffi.fileUsage = 0x23;
+			ffi.fileUsage = (byte)ePadVisionUSB_IO.FILE_USAGE.FONT_SIF_CREATE;
 			ffi.fileLength = 0;
 
 			ffi.fontId = fontId;
