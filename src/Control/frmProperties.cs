@@ -1481,7 +1481,7 @@ namespace Garvoria.Control
                 m_VisionInstance.SignaturePad.BackgroundColor.Blue);
           
             // Set slider
-            tracBrightnessLevel.Value=(int)m_VisionInstance.SignaturePad.BacklightLevel;
+            tracBrightnessLevel.Value=m_VisionInstance.SignaturePad.BacklightLevel;
         }
 
 
@@ -1957,12 +1957,10 @@ namespace Garvoria.Control
                     // if a drive was specified, substitute only the first letter for the drive separated by a colon
                     if (IsPartOfDrivePath)
                     {
-                        strNewFolder = "";
                         string DrivePart = strPathPieces[partNum];
                         int idx_of_colon = DrivePart.LastIndexOf(':');
-                        char[] DrivePartArray = DrivePart.ToCharArray();
                         // The letter comes from just before the last colon in the matched piece.
-                        strNewFolder = DrivePartArray[idx_of_colon - 1] + ":";
+                        strNewFolder = DrivePart[idx_of_colon - 1] + ":";
 
                         // finish putting the string back together
                         for (int partCnt = partNum + 1; partCnt < strPathPieces.Length; partCnt++)
@@ -2063,11 +2061,9 @@ namespace Garvoria.Control
                     // if a drive was specified, substitute only the first letter for the drive separated by a colon
                     if (IsPartOfDrivePath)
                     {
-                        strNewFolder = "";
                         string DrivePart = strPathPieces[partNum];
                         int idx_of_colon = DrivePart.LastIndexOf(':');
-                        char[] DrivePartArray = DrivePart.ToCharArray();
-                        strNewFolder = DrivePartArray[idx_of_colon - 1] + ":";
+                        strNewFolder = DrivePart[idx_of_colon - 1] + ":";
 
                         // finish putting the string back together
                         for (int partCnt = partNum + 1; partCnt < strPathPieces.Length; partCnt++)
@@ -2115,10 +2111,10 @@ namespace Garvoria.Control
             if (result.Equals(DialogResult.Yes))
             {
                 // Notice that DESKTOPCOLORS is in the code because it was always setting the background to white         
-                byte dftMask = (byte)(DeviceDefaults.RPTREATE | DeviceDefaults.INKREGION | DeviceDefaults.BACKLIGHT | DeviceDefaults.DESKTOPCOLORS);
+                DeviceDefaults dftMask = DeviceDefaults.RPTREATE | DeviceDefaults.INKREGION | DeviceDefaults.BACKLIGHT | DeviceDefaults.DESKTOPCOLORS;
                 // The screen saver flag is added to the mask, so all five default groups are
                 // reset.
-                m_VisionInstance.ResetDefaults((DeviceDefaults)((byte)DeviceDefaults.SCRSAVER | dftMask));
+                m_VisionInstance.ResetDefaults(DeviceDefaults.SCRSAVER | dftMask);
                 // The host-side screen saver state is reset as well, so the settings stored next
                 // are the defaults.
                 m_VisionInstance.ScreenSaver.Reset();

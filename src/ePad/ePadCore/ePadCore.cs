@@ -143,9 +143,8 @@ namespace Garvoria.ePad.ePadCore
 
                     nErr = Marshal.GetLastWin32Error();
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    String info = e.Message;
                 }
 
                 // quit stays true, meaning wait for the read, unless ReadFile fails while the I/O
@@ -308,7 +307,7 @@ namespace Garvoria.ePad.ePadCore
         {
             dataQueue = new Queue<byte[]>();
             connectedEvent = new AutoResetEvent(false);
-            this.m_IOInstance = (IntPtr)0;
+            this.m_IOInstance = IntPtr.Zero;
         }
 
         internal ePadCore(DeviceGeneralInfo device)
@@ -367,10 +366,10 @@ namespace Garvoria.ePad.ePadCore
                 bClosed = true;
             }
 
-            if (this.m_IOInstance != (IntPtr)0)
+            if (this.m_IOInstance != IntPtr.Zero)
             {
                 IOHelper.DeleteUSBIODLL(this.m_IOInstance);
-                this.m_IOInstance = (IntPtr)0;
+                this.m_IOInstance = IntPtr.Zero;
             }
             // perform cleanup
             try
@@ -454,8 +453,6 @@ namespace Garvoria.ePad.ePadCore
             }
             else
             {
-                int n = Marshal.GetLastWin32Error();
-
                 this.hFile = System.IntPtr.Zero;
             }
 
@@ -523,7 +520,6 @@ namespace Garvoria.ePad.ePadCore
         public virtual void SetFeature(byte[] lpReport)
         {
             Boolean result = false;
-            int err = 0;
 
             if (disposed)
             {
@@ -536,7 +532,6 @@ namespace Garvoria.ePad.ePadCore
                 result = IOHelper.HidSetFeature(this.m_IOInstance, this.hFile, lpReport, (uint)lpReport.Length);
                 if (!result)
                 {
-                    err = Marshal.GetLastWin32Error();
                     throw new ePadException(HERROR.F_USBAPI_ERROR);
                 }
             }
@@ -596,8 +591,7 @@ namespace Garvoria.ePad.ePadCore
         {
             get
             {
-                uint tmp = IOHelper.GetNumDevices(this.m_IOInstance, Convert.ToUInt16(devInfo.pID), Convert.ToUInt16(devInfo.vID), 0); // 0 is not exclusive
-                return (int)tmp;
+                return (int)IOHelper.GetNumDevices(this.m_IOInstance, Convert.ToUInt16(devInfo.pID), Convert.ToUInt16(devInfo.vID), 0); // 0 is not exclusive
             }
         }
 
@@ -606,8 +600,7 @@ namespace Garvoria.ePad.ePadCore
             get
             {
                 // nDevIndex 2 gives 2, and uint.MaxValue gives -1.
-                int ret = nDevIndex != uint.MaxValue ? (int)nDevIndex : -1;
-                return ret;
+                return nDevIndex != uint.MaxValue ? (int)nDevIndex : -1;
             }
         }
 

@@ -8,7 +8,6 @@ using System.Drawing;
 
 using Garvoria.ePad.ePadCore;
 using Garvoria.ePad.ePadVision.ePadVisionUSB_IO;
-using ePadService.Properties;
 
 namespace Garvoria.ePad.ePadVision
 {
@@ -69,8 +68,6 @@ namespace Garvoria.ePad.ePadVision
         /// </summary>
         internal void _SetDefaults()
         {
-            Settings set = new Settings();
-	           
             m_bEnable = true;
             m_bStandAlone = true;
             m_bStop = false;
@@ -99,7 +96,6 @@ namespace Garvoria.ePad.ePadVision
         internal bool SaveSettings()
         {
             bool bResult = false;
-            Settings set = new Settings();
 
             ePadService.Properties.Settings.Default.SSEnable = m_bEnable;
             ePadService.Properties.Settings.Default.SSInterval = m_interval;            

@@ -187,8 +187,8 @@ namespace Garvoria.ePad.ePadVision
         public void DrawImage(LCDPixelRange range, byte[] imageData)
         {
             Image img = Image.FromStream(new MemoryStream(imageData));
-	    	Point pos = new Point((int)range.X, (int)range.Y);
-	    	Bitmap bmp = new Bitmap((int)range.Width, (int)range.Height);
+	    	Point pos = new Point(range.X, range.Y);
+	    	Bitmap bmp = new Bitmap(range.Width, range.Height);
             Graphics delG = Graphics.FromImage(bmp);
             delG.DrawImage(img, 0, 0, bmp.Width, bmp.Height);
             delG.Flush();

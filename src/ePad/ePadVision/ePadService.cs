@@ -104,9 +104,7 @@ namespace Garvoria.ePad.ePadVision {
 				siff.NumAreas == 4095/*or 0xfff*/ ||
 				siff.LHeight == 0 || siff.LHeight == 65535 ||
 				siff.CHeight == 0 || siff.CHeight == 65535) {
-					string text1 = "SIBFheader:ID={0:X}, YSize={1:X}, YDist={2:X}, BaseLine={3:X}, LHeight={4:X}, CHeight={5:X}, NumArea:{6}";
-					string text = string.Format(text1, siff.ID, siff.YSize, siff.YDist, siff.Baseline, siff.LHeight, siff.CHeight, siff.NumAreas);
-					Debug.WriteLine (text);
+					Debug.WriteLine (string.Format("SIBFheader:ID={0:X}, YSize={1:X}, YDist={2:X}, BaseLine={3:X}, LHeight={4:X}, CHeight={5:X}, NumArea:{6}", siff.ID, siff.YSize, siff.YDist, siff.Baseline, siff.LHeight, siff.CHeight, siff.NumAreas));
 					fs.Close();
 					throw new ePadException (HERROR.F_SIF_ERROR);
 				}
@@ -386,9 +384,7 @@ namespace Garvoria.ePad.ePadVision {
 						continue;
 					} else {
 						fontsTable.fontSize = (int)(SwapUInt((uint)fontsTable.fontSize));
-						string text1 = "ramtable : id ={0}, Size={1:x},{2}";	//format
-						string text = string.Format(text1, fontsTable.fontId, fontsTable.fontSize ,fontsTable.fontSize);
-						Debug.WriteLine(text);
+						Debug.WriteLine(string.Format("ramtable : id ={0}, Size={1:x},{2}", fontsTable.fontId, fontsTable.fontSize ,fontsTable.fontSize));
 						byte[] nameBuffer = new byte[fontsTable.fontNameLen];
 						for (int nameBufferIndex = 0; nameBufferIndex < fontsTable.fontNameLen; nameBufferIndex++) {
 							nameBuffer[nameBufferIndex] = fontsTable.fontName[nameBufferIndex];
@@ -459,9 +455,7 @@ namespace Garvoria.ePad.ePadVision {
 						Debug.WriteLine ("name = (" + 
 							System.Text.Encoding.ASCII.GetString (nameBuffer) + 
 							"), len=" + fontsTable.fontNameLen);
-						string text1 = "flashtable : index ={0}, Size={1:x},{2}";
-						string text = string.Format(text1, i, fontsTable.fontSize ,fontsTable.fontSize);
-						Debug.WriteLine(text);
+						Debug.WriteLine(string.Format("flashtable : index ={0}, Size={1:x},{2}", i, fontsTable.fontSize ,fontsTable.fontSize));
 						FontEntry entry = new FontEntry((byte)i,
 							System.Text.Encoding.ASCII.GetString (nameBuffer), 
 							fontsTable.fontSize);

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using System.Net.Sockets;
 
 namespace Garvoria.ePad.ePadVision.ePadVisionUSB_IO
 {
